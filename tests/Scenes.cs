@@ -42,20 +42,21 @@ static class Scenes
         return go.AddComponent<DZHumanController>();
     }
 
-    /// <summary>A character for DZHumContr, facing +z, whose jump clips call JumpAction.</summary>
+    /// <summary>A character for DZHumContr, facing +z, whose standing jump clip calls JumpAction.</summary>
     public static GameObject Hum(Vector3 position)
     {
         var go = Character("Hum", position);
-        Animated(go, "MoveForward", "Jump", "JumpAction", "JumpRun", "JumpAction");
+        Animated(go, "MoveForward", "Jump", "JumpAction");
         return go;
     }
 
-    /// <summary>A box 1.8 high with a hips bone and a right hand.</summary>
+    /// <summary>A box 1.8 high with a right hand and a hips bone, whose layer 8 DZHumContr's rays
+    /// (layer mask 1) pass through.</summary>
     static GameObject Character(string name, Vector3 position)
     {
         var go = Box(name, position, new Vector3(0.5f, 1.8f, 0.5f));
         go.GetComponent<BoxCollider>().center = new Vector3(0, 0.9f, 0);
-        Body("Hips", new Vector3(0, 1, 0), 0.3f, go.transform);
+        Body("Hips", new Vector3(0, 1, 0), 0.3f, go.transform).gameObject.layer = 8;
         var hand = new GameObject("RightHand").transform;
         hand.SetParent(go.transform);
         hand.localPosition = new Vector3(0.3f, 1.2f, 0.5f);
