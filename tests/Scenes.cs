@@ -70,6 +70,14 @@ static class Scenes
         return go.AddComponent<Camera>();
     }
 
+    /// <summary>From now on the console's output, where the ad stand-in writes, goes here.</summary>
+    public static System.IO.StringWriter CaptureConsole()
+    {
+        var output = new System.IO.StringWriter();
+        System.Console.SetOut(output);
+        return output;
+    }
+
     /// <summary>Holds the keys for the given time, then lets them go.</summary>
     public static void Hold(float seconds, params KeyCode[] keys)
     {
