@@ -191,9 +191,10 @@ namespace UnityEngine
                     messages.Add((b, Hit(a, -push.normalized, va - vb)));
                 }
             touching = now;
+            var walls = colliders.Where(c => !c.attachedRigidbody).ToArray();
             foreach (var b in bodies)
                 foreach (var own in colliders.Where(c => c.attachedRigidbody == b))
-                    foreach (var wall in colliders.Where(c => !c.attachedRigidbody))
+                    foreach (var wall in walls)
                         if (own.Overlaps(wall, out Vector3 push))
                         {
                             b.transform.position += push;
