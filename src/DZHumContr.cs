@@ -62,6 +62,7 @@ public class DZHumContr : MonoBehaviour
 				// many characters.
 				InvokeRepeating ("Work", Random.value, 1.0f);
 				animLastUpdateTime = Time.time;
+				lastRot = transform.rotation;
 		}
 
 		void OnDisable ()
@@ -71,8 +72,10 @@ public class DZHumContr : MonoBehaviour
 
 		void OnEnable ()
 		{
-				// Re-enabling reruns Start, which restarts the Work repeat cancelled in OnDisable.
-				Start ();
+				// Re-enabling restarts the Work repeat cancelled in OnDisable; the first
+				// enabling leaves it to Start.
+				if (ragdol != null)
+						InvokeRepeating ("Work", Random.value, 1.0f);
 		}
 
 		void FixedUpdate ()
@@ -487,6 +490,7 @@ public class DZHumContr : MonoBehaviour
 										// so all layers are hit. Rigidbodies and characters are
 										// filtered out below.
 										RaycastHit[] rHits = Physics.RaycastAll (rh.point - transform.forward * 0.5f + Vector3.down * 0.1f, transform.forward, 1);
+										System.Array.Sort (rHits, (a, b) => a.distance.CompareTo (b.distance));
 										foreach (RaycastHit rrh in rHits) {
 												if (rrh.rigidbody == null && rrh.transform.GetComponent<DZHumContr> () == null) {
 														rh = rrh;

@@ -16,12 +16,18 @@ public class HumContrTests
     public void EasedInputWalksAndTurnsOnTheGround()
     {
         var hum = Hum(Vector3.zero);
+        var facingRight = Hum(new Vector3(5, 0, 0));
+        facingRight.transform.forward = Vector3.right;
         Host.Run(1.5f);
-        hum.moveForward = 1;
+        hum.enabled = false;
+        hum.enabled = true;
+        Assert.Single(hum.GetComponentsInChildren<RagdollHelper>());
+        hum.moveForward = facingRight.moveForward = 1;
         Host.Run(0.04f);
         Assert.InRange(hum.transform.position.z, 0.001f, 0.02f);
         Host.Run(1);
         Assert.True(hum.transform.position.z > 3);
+        Assert.True(facingRight.transform.position.x > 8);
         hum.moveForward = 0;
         hum.moveTurn = 1;
         Host.Run(1);
