@@ -71,7 +71,7 @@ public class QuestItemDetect : MonoBehaviour
                         }
                     break;
                     case "Boat":
-                        if (PlayerPrefs.GetInt("Case_opened") == 1)
+                        if (PlayerPrefs.GetInt("Case_opened") == 1 && PlayerPrefs.GetInt("Live_Island") == 0)
                             {
                             	CatSceneManager.Play(4);
                                 PlayerPrefs.SetInt("Live_Island",1);

@@ -70,6 +70,9 @@ public class IslandTests
         Assert.Equal("123", Visit(player, "Case"));
         Assert.Equal("1234", Visit(player, "Boat"));
         Assert.Equal(1, PlayerPrefs.GetInt("Live_Island"));
+        CatSceneManager.inst.scenes[4].gameObject.SetActive(false);
+        Host.Run(1.1f);
+        Assert.Equal("123", Shown());
         Host.Reset();
         Island();
         Assert.Equal("0", Shown());
