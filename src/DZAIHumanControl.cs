@@ -82,7 +82,7 @@ public class DZAIHumanControl : MonoBehaviour {
         {
             dzhc.MoveTurn = toMoveDir.x / Mathf.Abs(toMoveDir.x);
         }
-        if (toMoveDir.z == 1)
+        if (toMoveDir.z == -1)
         {
             dzhc.MoveTurn = 1;
         }

@@ -164,7 +164,7 @@ public class DZHumanController : MonoBehaviour
         {
             animIntervalCurent = Time.time - animIntervalTimeStamp;
             if (!rdHelperl.ragdolled)
-                m_Animator.Update(animInterval);
+                m_Animator.Update(animIntervalCurent);
 
 
             animIntervalTimeStamp = Time.time;
@@ -286,6 +286,7 @@ public class DZHumanController : MonoBehaviour
             
 
                         var hits = Physics.RaycastAll(hit.point - transform.forward * 0.5f+ Vector3.down*0.1f, transform.forward, 1);
+                        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
                         foreach (var h in hits)
                         {
                             if (h.rigidbody == null)
@@ -339,6 +340,7 @@ public class DZHumanController : MonoBehaviour
         }
         m_Animator.SetBool("Zacep", false);
         m_Animator.SetBool("Pereshag", false);
+        m_Animator.SetBool("ZacepUp", false);
         if (m_GroundNormal.y >= m_GroundNormalStandingY)
         {
             m_Animator.SetBool("Falling", false);

@@ -76,6 +76,7 @@ public class HumanControllerTests
         Assert.True(body.isKinematic);
         Host.Run(2.5f);
         Assert.False(body.isKinematic);
+        Assert.False(animator.GetBool("ZacepUp"));
     }
 
     [Fact]
@@ -161,7 +162,9 @@ public class HumanControllerTests
     {
         Scenes.Ground();
         var other = Scenes.Human(new Vector3(0, 0, 4));
-        Ai(Vector3.zero, other.GetComponentsInChildren<Rigidbody>()[1].transform);
+        var ai = Ai(Vector3.zero, other.GetComponentsInChildren<Rigidbody>()[1].transform);
+        Host.Frame();
+        Assert.Equal(0, ai.GetComponent<DZHumanController>().MoveTurn);
         Host.Run(5);
         Assert.True(other.GetRagdol());
     }
