@@ -456,8 +456,7 @@ public class DZHumContr : MonoBehaviour
 						// cosine of its angle past 90. Head on gives cos 90 = 0, so there is no
 						// slide. calculatedVel is replaced by the slide.
 						if (wallNormal.magnitude > 0) {
-								Vector3 temp = targetPos - result;
-								outOfWallVel = (Vector3.RotateTowards (temp.normalized, wallNormal, Mathf.Deg2Rad * (Vector3.Angle (wallNormal, targetPos - result) - 90.0f), 0.0f) * (targetPos - result).magnitude);
+								outOfWallVel = (Vector3.RotateTowards ((targetPos - result).normalized, wallNormal, Mathf.Deg2Rad * (Vector3.Angle (wallNormal, targetPos - result) - 90.0f), 0.0f) * (targetPos - result).magnitude);
 								outOfWallVel = Mathf.Cos ((Mathf.Deg2Rad * (Vector3.Angle (wallNormal, targetPos - result) - 90.0f))) * outOfWallVel;
 								calculatedVel = outOfWallVel;	
 								result += outOfWallVel;
@@ -494,8 +493,7 @@ public class DZHumContr : MonoBehaviour
 										foreach (RaycastHit rrh in rHits) {
 												if (rrh.rigidbody == null && rrh.transform.GetComponent<DZHumContr> () == null) {
 														rh = rrh;
-														Vector3 tPoint = rh.point;
-														pointUgol = tPoint;
+														pointUgol = rh.point;
 														pointUgol.y = planePos.y;
 														
 														pointUgolNormal = rh.normal;

@@ -292,8 +292,7 @@ public class DZHumanController : MonoBehaviour
                             if (h.rigidbody == null)
                             {
                                 hit = h;
-                                var point = hit.point;
-                                pointUgol = point;
+                                pointUgol = hit.point;
                                 pointUgol.y = fPoint.y;
                                 pointUgolNormal = hit.normal;
                                 pointUgolNormal.y = 0;
@@ -435,9 +434,8 @@ public class DZHumanController : MonoBehaviour
         else
         if (m_GroundNormal.y >= m_GroundNormalStandingY&& animIntervalCurent > 0)
         {
-            var vel = (m_Animator.deltaPosition) / animIntervalCurent;
-            var vel0 = m_Rigidbody.velocity;
-            vel.y = vel0.y;
+            var vel = m_Animator.deltaPosition / animIntervalCurent;
+            vel.y = m_Rigidbody.velocity.y;
             m_Rigidbody.velocity = vel;
             if (m_Rigidbody.velocity.magnitude < 0.3f)
             {
@@ -485,7 +483,7 @@ public class DZHumanController : MonoBehaviour
 		Transform handBone = m_Animator.GetBoneTransform(HumanBodyBones.RightHand);
         grabedObjInHand.SetParent(handBone);
 
-        grabedObjInHand.localPosition = Vector3.zero + Vector3.up * 0.1f + Vector3.forward * 0.05f;
+        grabedObjInHand.localPosition = Vector3.up * 0.1f + Vector3.forward * 0.05f;
         grabedObjInHand.localRotation = new Quaternion();
 
     }
