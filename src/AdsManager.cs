@@ -10,7 +10,7 @@ public int count = 4;
     // Use this for initialization
     void Start()
     {
-        InvokeRepeating("DoIt",startT,intervalT);
+        InvokeRepeating("ShowAd",startT,intervalT);
     }
 
     // Update is called once per frame
@@ -18,7 +18,7 @@ public int count = 4;
     {
    
     }
-private void DoIt()
+private void ShowAd()
 {
 if(count <= 0)
 return;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Experimental.Director;
 public class DZHumanController : MonoBehaviour
 {
-    RagdollHelper rdHelperl;
+    RagdollHelper rdHelper;
     Animator m_Animator;
     Rigidbody m_Rigidbody;
     float animInterval = 0.1f;
@@ -42,7 +42,7 @@ public class DZHumanController : MonoBehaviour
         set
         {
             moveUp = value;
-            if (moveUp > 0 &&  m_GroundNormal.y >= m_GroundNormalStandingY && !rdHelperl.ragdolled && rdHelperl.RagdoledTime < Time.time - 2)
+            if (moveUp > 0 &&  m_GroundNormal.y >= m_GroundNormalStandingY && !rdHelper.ragdolled && rdHelper.RagdoledTime < Time.time - 2)
             {
                 m_GroundNormal = Vector3.down;
                 m_Animator.applyRootMotion = false;
@@ -94,7 +94,7 @@ public class DZHumanController : MonoBehaviour
     void Awake()
     {
         m_Rigidbody = GetComponent<Rigidbody>();
-        rdHelperl = gameObject.AddComponent<RagdollHelper>();
+        rdHelper = gameObject.AddComponent<RagdollHelper>();
 
         m_Animator = GetComponent<Animator>();
         m_Animator.SetTimeUpdateMode(DirectorUpdateMode.Manual);
@@ -104,7 +104,7 @@ public class DZHumanController : MonoBehaviour
     }
     public void SetRagdol(bool vol)
     {
-        rdHelperl.ragdolled = vol;
+        rdHelper.ragdolled = vol;
         if (vol)
         {
             Drop();
@@ -112,7 +112,7 @@ public class DZHumanController : MonoBehaviour
     }
     public bool GetRagdol()
     {
-        return rdHelperl.ragdolled;
+        return rdHelper.ragdolled;
     }
     public void MakeKick()
     {
@@ -163,7 +163,7 @@ public class DZHumanController : MonoBehaviour
         if (Time.time > animIntervalTimeStamp + animInterval)
         {
             animIntervalCurent = Time.time - animIntervalTimeStamp;
-            if (!rdHelperl.ragdolled)
+            if (!rdHelper.ragdolled)
                 m_Animator.Update(animIntervalCurent);
 
 
@@ -239,7 +239,7 @@ public class DZHumanController : MonoBehaviour
                 }
             }
 
-            if (!rdHelperl.ragdolled)
+            if (!rdHelper.ragdolled)
             {
                 if (!FightingMode || MoveForward != 0)
                 {
@@ -250,7 +250,7 @@ public class DZHumanController : MonoBehaviour
             {
                 if (MoveForward != 0 || MoveTurn != 0)
                 {
-                    if (rdHelperl.RagdoledTime < Time.time - 2)
+                    if (rdHelper.RagdoledTime < Time.time - 2)
                     {
                         SetRagdol(false);
                     }
